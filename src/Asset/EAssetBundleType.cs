@@ -1,0 +1,7 @@
+namespace ZALNENOR.AssetProtection.Asset {
+  internal enum EAssetBundleType {
+    Single,
+    Array,
+    Scene,
+  }
+}
