@@ -105,6 +105,8 @@ namespace ZALNENOR.AssetProtection.Protected
         /// </summary>
         internal static string GetGuidForPath(string _Path)
         {
+            LoadMapping();
+
             string guid = null;
             pathToGuidDictionary.TryGetValue(_Path, out guid);
             return guid;
@@ -371,12 +373,14 @@ namespace ZALNENOR.AssetProtection.Protected
                 if (typeof(T) == typeof(UnityEngine.Object))
                 {
                     protectedAssetBundle.IsLoading = false;
-                    return LoadAssetFromUnityResources(_Guid, assetType) as T;
+                    protectedAssetBundle.Asset = LoadAssetFromUnityResources(_Guid, assetType);
+                    return protectedAssetBundle.Asset as T;
                 }
                 else
                 {
                     protectedAssetBundle.IsLoading = false;
-                    return LoadAssetFromUnityResources<T>(_Guid);
+                    protectedAssetBundle.Asset = LoadAssetFromUnityResources<T>(_Guid);
+                    return protectedAssetBundle.Asset as T;
                 }
             }
 
