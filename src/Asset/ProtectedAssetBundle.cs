@@ -19,7 +19,7 @@ namespace ZALNENOR.AssetProtection.Asset {
 
     public string ScenePath { get; set; }
     
-    public List<ProtectedAssetBundle> Dependencies { get; set; }
+    public List<ProtectedAssetBundle> Dependencies { get; set; } = new List<ProtectedAssetBundle>();
 
     public bool IsLoading { get; set; }
 

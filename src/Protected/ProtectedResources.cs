@@ -973,8 +973,8 @@ namespace ZALNENOR.AssetProtection.Protected
 
             if (protectedAssetBundle != null)
             {
-                if (protectedAssetBundle.AssetBundleType != EAssetBundleType.Single)
-                    throw new Exception("[ZALNENOR.AP][LoadScenePathFromGuidAsync] The asset is loaded! But not loaded as single asset!");
+                if (protectedAssetBundle.AssetBundleType != EAssetBundleType.Scene)
+                    throw new Exception("[ZALNENOR.AP][LoadScenePathFromGuidAsync] The asset is loaded! But not loaded as scene!");
 
                 Logger.Log("LoadScenePathFromGuidAsync", "Scene Path at Path: " + GetPathForGuid(_Guid) + " is already loading or loaded!");
 
