@@ -87,6 +87,15 @@ namespace ZALNENOR.AssetProtection.Tests
         }
 
         [Fact]
+        public void Load_RefusesABlockNotMadeWithThePrivateKey()
+        {
+            UnityEngine.Object asset = null;
+
+            Assert.Contains("CryptographicException", Printed(false, () => asset = ProtectedResources.Load("Textures/Forged")));
+            Assert.Null(asset);
+        }
+
+        [Fact]
         public void LoadAll_ReturnsTheAssetWithItsSubAssets()
         {
             Assert.Equal(new[] { "sheet", "frame0", "frame1" }, ProtectedResources.LoadAll<Sprite>("Sprites/Sheet").Select(_Sprite => _Sprite.name));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Numerics;
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -43,6 +44,9 @@ namespace ZALNENOR.AssetProtection.Tests
             Protect("Textures/Plain", EAssetType.Texture, 11, null);
             Protect("Scenes/Unprotected", EAssetType.Scene, 12, null);
             File.WriteAllBytes(Path.Combine(root, "Textures", "Plain.png"), new byte[] { 1 });
+            Protect("Textures/Forged", EAssetType.Texture, 13, null, ("forged", "forged"));
+            string forged = Path.Combine(folder, platform, GuidOf("Textures/Forged") + ".bytes");
+            File.WriteAllBytes(forged, File.ReadAllBytes(forged).Select(_Byte => (byte)~_Byte).ToArray());
 
             File.WriteAllText(Path.Combine(folder, "ResourcesMapping.bytes"), mapping.Count / 2 + "\n" + string.Join("\n", mapping));
             File.WriteAllBytes(Path.Combine(folder, platform, platform + ".bytes"), Bundle(("AssetBundleManifest", manifest.ToString())));
