@@ -87,9 +87,7 @@ namespace ZALNENOR.AssetProtection.Tests
             mapping.Add(guid);
             mapping.Add(_Path);
             MemoryStream meta = new MemoryStream();
-#pragma warning disable SYSLIB0011
             new BinaryFormatter().Serialize(meta, new ProtectedAssetInfo { NeedProtection = true, EAssetType = _Type, Id = _Id });
-#pragma warning restore SYSLIB0011
             Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(root, _Path)));
             File.WriteAllBytes(Path.Combine(folder, guid + ".bytes"), meta.ToArray());
             if (_Entries.Length == 0) return;
