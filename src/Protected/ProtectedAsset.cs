@@ -50,6 +50,7 @@ namespace ZALNENOR.AssetProtection.Protected
 
         public ProtectedAsset(string _Path)
         {
+            assetPath = _Path;
             // A null guid is only logged, so later loads go ahead with a null guid.
             assetGuid = ProtectedResources.GetGuidForPath(_Path);
             if (assetGuid == null)

@@ -499,17 +499,20 @@ namespace ZALNENOR.AssetProtection.Protected
             {
                 Logger.LogWarning("LoadFromGuid", "Try to load Asset at Path: " + GetPathForGuid(_Guid) + " from Unity Resources.");
 
+                protectedAssetBundle.AssetBundleType = EAssetBundleType.Array;
                 if (typeof(T) == typeof(UnityEngine.Object))
                 {
                     protectedAssetBundle.IsLoading = false;
                     // The Resources fallback returns null when the guid has no mapped path. Cast
                     // would then throw on that null.
-                    return LoadAssetsFromUnityResources(_Guid, assetType).Cast<T>().ToArray();
+                    protectedAssetBundle.Assets = LoadAssetsFromUnityResources(_Guid, assetType);
+                    return protectedAssetBundle.Assets.Cast<T>().ToArray();
                 }
                 else
                 {
                     protectedAssetBundle.IsLoading = false;
-                    return LoadAssetsFromUnityResources<T>(_Guid);
+                    protectedAssetBundle.Assets = LoadAssetsFromUnityResources<T>(_Guid);
+                    return protectedAssetBundle.Assets as T[];
                 }
             }
 

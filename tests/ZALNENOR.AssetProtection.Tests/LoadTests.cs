@@ -70,6 +70,15 @@ namespace ZALNENOR.AssetProtection.Tests
         }
 
         [Fact]
+        public void LoadAll_WithoutEncryptedFileFallsBackToResourcesAndAnswersAgainFromTheCache()
+        {
+            Sprite[] first = ProtectedResources.LoadAll<Sprite>("Sprites/Plain");
+
+            Assert.Equal(new[] { "a", "b" }, first.Select(_Sprite => _Sprite.name).OrderBy(_Name => _Name));
+            Assert.Equal(first, ProtectedResources.LoadAll<Sprite>("Sprites/Plain"));
+        }
+
+        [Fact]
         public void Load_UnknownPathLogsAnErrorAndEmptyPathThrows()
         {
             UnityEngine.Object asset = null;

@@ -44,6 +44,10 @@ namespace ZALNENOR.AssetProtection.Tests
             Protect("Textures/Plain", EAssetType.Texture, 11, null);
             Protect("Scenes/Unprotected", EAssetType.Scene, 12, null);
             File.WriteAllBytes(Path.Combine(root, "Textures", "Plain.png"), new byte[] { 1 });
+            Protect("Sprites/Plain", EAssetType.Sprite, 14, null);
+            Directory.CreateDirectory(Path.Combine(root, "Sprites", "Plain"));
+            File.WriteAllBytes(Path.Combine(root, "Sprites", "Plain", "a.png"), new byte[] { 1 });
+            File.WriteAllBytes(Path.Combine(root, "Sprites", "Plain", "b.png"), new byte[] { 2 });
             Protect("Textures/Forged", EAssetType.Texture, 13, null, ("forged", "forged"));
             string forged = Path.Combine(folder, platform, GuidOf("Textures/Forged") + ".bytes");
             File.WriteAllBytes(forged, File.ReadAllBytes(forged).Select(_Byte => (byte)~_Byte).ToArray());
