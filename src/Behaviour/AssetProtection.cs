@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
+using System.Linq;
 using ZALNENOR.AssetProtection.Asset;
 using ZALNENOR.AssetProtection.Logging;
 using ZALNENOR.AssetProtection.Protected;
@@ -96,7 +97,7 @@ namespace ZALNENOR.AssetProtection.Behaviour {
         switch (_ProtectedAssetBundle.AssetBundleType) {
           case EAssetBundleType.Single:
 
-            var var_AllAssetNames = var_AssetBundleCreateRequest.assetBundle.GetAllAssetNames();
+            var var_AllAssetNames = var_AssetBundleCreateRequest.assetBundle?.GetAllAssetNames();
 
             if (var_AllAssetNames == null || var_AllAssetNames.Length == 0)
             {
@@ -117,7 +118,7 @@ namespace ZALNENOR.AssetProtection.Behaviour {
             break;
           case EAssetBundleType.Array:
 
-            var var_AllAssetNamesArray = var_AssetBundleCreateRequest.assetBundle.GetAllAssetNames();
+            var var_AllAssetNamesArray = var_AssetBundleCreateRequest.assetBundle?.GetAllAssetNames();
 
             if (var_AllAssetNamesArray == null || var_AllAssetNamesArray.Length == 0)
             {
@@ -137,7 +138,7 @@ namespace ZALNENOR.AssetProtection.Behaviour {
             break;
           case EAssetBundleType.Scene:
 
-            var var_ScenePathName = var_AssetBundleCreateRequest.assetBundle.GetAllScenePaths()[0];
+            var var_ScenePathName = var_AssetBundleCreateRequest.assetBundle?.GetAllScenePaths().FirstOrDefault();
             _ProtectedAssetBundle.ScenePath = var_ScenePathName;
 
             break;

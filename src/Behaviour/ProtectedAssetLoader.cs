@@ -109,7 +109,7 @@ namespace ZALNENOR.AssetProtection.Behaviour {
 
       for( var var_I = 0; var_I < _Array.Length; var_I++ ) {
       
-        var_Array.SetValue(Convert.ChangeType(_Array[var_I], _TargetType), var_I);
+        var_Array.SetValue(_Array[var_I], var_I);
       
       }
 

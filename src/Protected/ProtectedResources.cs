@@ -359,7 +359,10 @@ namespace ZALNENOR.AssetProtection.Protected
             Type assetType = GetAssetType(_Guid);
 
             if (assetType == null)
+            {
+                guidToAssetBundleDictionary.Remove(_Guid);
                 throw new Exception("[ZALNENOR.AP][LoadFromGuid] Cannot load the Protected Asset. It got not marked as shall get protected!");
+            }
 
             AssetBundle assetBundle = SecurityHelper.DecryptAssetBundleFromGuid(_Guid);
 
@@ -396,9 +399,13 @@ namespace ZALNENOR.AssetProtection.Protected
             string[] allAssetNames = assetBundle.GetAllAssetNames();
 
             // An empty bundle returns default(T), which is null for these reference types. The
-            // cached entry keeps its Unknown/initial type and IsLoading stays true.
+            // bundle is unloaded and the entry dropped, so a later load tries again.
             if (allAssetNames == null || allAssetNames.Length <= 0)
+            {
+                assetBundle.Unload(true);
+                guidToAssetBundleDictionary.Remove(_Guid);
                 return default(T);
+            }
 
             Logger.Log("LoadFromGuid", "Load Asset at Path: " + GetPathForGuid(_Guid) + " from Protected Resources.");
 
@@ -491,7 +498,10 @@ namespace ZALNENOR.AssetProtection.Protected
             Type assetType = GetAssetType(_Guid);
 
             if (assetType == null)
+            {
+                guidToAssetBundleDictionary.Remove(_Guid);
                 throw new Exception("[ZALNENOR.AP][LoadFromGuid] Cannot load the Protected Assets. It got not marked as shall get protected!");
+            }
 
             AssetBundle assetBundle = SecurityHelper.DecryptAssetBundleFromGuid(_Guid);
 
@@ -528,6 +538,8 @@ namespace ZALNENOR.AssetProtection.Protected
             if (allAssetNames == null || allAssetNames.Length <= 0)
             {
                 Logger.LogError("LoadFromGuid", GetPathForGuid(_Guid) + " seems to be empty or null?!");
+                assetBundle.Unload(true);
+                guidToAssetBundleDictionary.Remove(_Guid);
                 return null;
             }
 
@@ -596,12 +608,16 @@ namespace ZALNENOR.AssetProtection.Protected
             Type assetType = GetAssetType(_Guid);
 
             if (assetType == null)
+            {
+                guidToAssetBundleDictionary.Remove(_Guid);
                 throw new Exception("[ZALNENOR.AP][LoadFromGuid] Cannot load the Protected Assets. It got not marked as shall get protected!");
+            }
 
             AssetBundle assetBundle = SecurityHelper.DecryptAssetBundleFromGuid(_Guid);
 
             if (assetBundle == null)
             {
+                guidToAssetBundleDictionary.Remove(_Guid);
                 throw new Exception("[ZALNENOR.AP][LoadFromGuid] The scene got not protected yet!");
             }
 
@@ -617,8 +633,16 @@ namespace ZALNENOR.AssetProtection.Protected
             Logger.Log("LoadFromGuid", "Load Asset at Path: " + GetPathForGuid(_Guid) + " from Protected Resources.");
 
             // Only the first scene path is used, so a scene bundle is expected to contain exactly
-            // one scene. An empty array throws IndexOutOfRangeException.
+            // one scene.
             string[] allScenePaths = assetBundle.GetAllScenePaths();
+
+            if (allScenePaths.Length <= 0)
+            {
+                Logger.LogError("LoadFromGuid", GetPathForGuid(_Guid) + " seems to be empty or null?!");
+                assetBundle.Unload(true);
+                guidToAssetBundleDictionary.Remove(_Guid);
+                return null;
+            }
 
             string scenePath = allScenePaths[0];
 
@@ -901,7 +925,10 @@ namespace ZALNENOR.AssetProtection.Protected
             Type type = GetAssetType(_Guid);
 
             if (type == null)
+            {
+                guidToAssetBundleDictionary.Remove(_Guid);
                 throw new Exception("[ZALNENOR.AP][LoadFromGuidAsync] Cannot load the Protected Assets. It got not marked as shall get protected!");
+            }
 
 
             Logger.Log("LoadAssetFromGuidAsync", "Start to load asset at Path: " + GetPathForGuid(_Guid) + " async!");
@@ -992,7 +1019,10 @@ namespace ZALNENOR.AssetProtection.Protected
             Type type = GetAssetType(_Guid);
 
             if (type == null)
+            {
+                guidToAssetBundleDictionary.Remove(_Guid);
                 throw new Exception("[ZALNENOR.AP][LoadScenePathFromGuidAsync] Cannot load the Protected Assets. It got not marked as shall get protected!");
+            }
 
 
             Logger.Log("LoadScenePathFromGuidAsync", "Start to load Scene Path at Path: " + GetPathForGuid(_Guid) + " async!");
