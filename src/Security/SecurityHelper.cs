@@ -14,18 +14,18 @@ namespace ZALNENOR.AssetProtection.Security
         /// </summary>
         public static AssetBundle DecryptAssetBundleFromGuid(string _Guid)
         {
-            byte[] _FileBytes;
-            ProtectedAssetInfo _ProtectedAssetInfo;
+            byte[] FileBytes;
+            ProtectedAssetInfo ProtectedAssetInfo;
 
             // The decrypted meta info is not used here; only the bytes matter.
-            if (!DecryptFromGuid(_Guid, out _FileBytes, out _ProtectedAssetInfo))
+            if (!DecryptFromGuid(_Guid, out FileBytes, out ProtectedAssetInfo))
             {
                 return null;
             }
 
             try
             {
-                return AssetBundle.LoadFromMemory(_FileBytes);
+                return AssetBundle.LoadFromMemory(FileBytes);
             }
             catch (Exception Exception)
             {
@@ -61,59 +61,59 @@ namespace ZALNENOR.AssetProtection.Security
             try
             {
 
-                ProtectedAssetInfo _ProtectedAssetMeta = Helper.FileHelper.Load<ProtectedAssetInfo>(MetaTextAsset.bytes);
-                byte[] __ProtectedAssetBytes = TextAsset.bytes;
+                ProtectedAssetInfo ProtectedAssetMeta = Helper.FileHelper.Load<ProtectedAssetInfo>(MetaTextAsset.bytes);
+                byte[] ProtectedAssetBytes = TextAsset.bytes;
 
                 // Files of 256 bytes or fewer carry no RSA block and skip straight to the id
                 // scramble.
-                if (__ProtectedAssetBytes.Length > CRsaByteEncryptedLength)
+                if (ProtectedAssetBytes.Length > CRsaByteEncryptedLength)
                 {
                     byte[] RsaBytes = new byte[CRsaByteEncryptedLength];
                     // The last 256 bytes hold an RSA block; its decrypted output overwrites the
                     // start of the data and the block is then cut off.
-                    Array.Copy(__ProtectedAssetBytes, __ProtectedAssetBytes.Length - CRsaByteEncryptedLength, RsaBytes, 0, CRsaByteEncryptedLength);
+                    Array.Copy(ProtectedAssetBytes, ProtectedAssetBytes.Length - CRsaByteEncryptedLength, RsaBytes, 0, CRsaByteEncryptedLength);
                     byte[] DecryptedRsaBytes = Rsa.RsaHelper.Decrypt(RsaBytes);
-                    for (int __Index = 0; __Index < DecryptedRsaBytes.Length; __Index++)
+                    for (int Index = 0; Index < DecryptedRsaBytes.Length; Index++)
                     {
-                        __ProtectedAssetBytes[__Index] = DecryptedRsaBytes[__Index];
+                        ProtectedAssetBytes[Index] = DecryptedRsaBytes[Index];
                     }
                     // Trimming must come after the copy back, since the block is read from the
                     // tail before it is removed.
-                    Array.Resize(ref __ProtectedAssetBytes, __ProtectedAssetBytes.Length - CRsaByteEncryptedLength);
+                    Array.Resize(ref ProtectedAssetBytes, ProtectedAssetBytes.Length - CRsaByteEncryptedLength);
                 }
 
                 // The XOR stride grows with file size: under 10000 bytes every byte, e.g. 2500000
                 // bytes gives Log10 = 6, minus 3, so every 1000th byte.
-                int SampleRate = (int)Math.Log10(__ProtectedAssetBytes.Length);
+                int SampleRate = (int)Math.Log10(ProtectedAssetBytes.Length);
                 // Clamped at zero so small files get a stride of 1, never a fraction that would
                 // truncate to 0 and loop forever.
                 SampleRate = Math.Max(0, SampleRate - 3);
                 SampleRate = (int)Math.Pow(10, SampleRate);
 
                 // Id split into four bytes, lowest first, used as a repeating XOR key.
-                byte[] IdEncrypted = new byte[4]
+                byte[] IdBytes = new byte[4]
                 {
-                (byte) (_ProtectedAssetMeta.Id ),
-                (byte) (_ProtectedAssetMeta.Id >> 8 ),
-                (byte) (_ProtectedAssetMeta.Id >> 16 ),
-                (byte) (_ProtectedAssetMeta.Id >> 24 ),
+                (byte) (ProtectedAssetMeta.Id ),
+                (byte) (ProtectedAssetMeta.Id >> 8 ),
+                (byte) (ProtectedAssetMeta.Id >> 16 ),
+                (byte) (ProtectedAssetMeta.Id >> 24 ),
                 };
 
-                int IxB = 0;
+                int IdByteIndex = 0;
                 // The key index advances per touched byte, not per array position, so it cycles
                 // 0..3 across sampled bytes only.
-                for (int i = 0; i < __ProtectedAssetBytes.Length; i += SampleRate)
+                for (int i = 0; i < ProtectedAssetBytes.Length; i += SampleRate)
                 {
-                    if (IxB == 4)
+                    if (IdByteIndex == IdBytes.Length)
                     {
-                        IxB = 0;
+                        IdByteIndex = 0;
                     }
-                    __ProtectedAssetBytes[i] = (byte)(__ProtectedAssetBytes[i] ^ IdEncrypted[IxB]);
-                    IxB++;
+                    ProtectedAssetBytes[i] = (byte)(ProtectedAssetBytes[i] ^ IdBytes[IdByteIndex]);
+                    IdByteIndex++;
                 }
 
-                _FileBytes = __ProtectedAssetBytes;
-                _ProtectedAssetInfo = _ProtectedAssetMeta;
+                _FileBytes = ProtectedAssetBytes;
+                _ProtectedAssetInfo = ProtectedAssetMeta;
                 return true;
             }
             catch (Exception Exception)
@@ -146,45 +146,45 @@ namespace ZALNENOR.AssetProtection.Security
             try
             {
 
-                ProtectedAssetInfo _ProtectedAssetMeta = Helper.FileHelper.Load<ProtectedAssetInfo>(MetaTextAsset.bytes);
-                byte[] __ProtectedAssetBytes = TextAsset.bytes;
+                ProtectedAssetInfo ProtectedAssetMeta = Helper.FileHelper.Load<ProtectedAssetInfo>(MetaTextAsset.bytes);
+                byte[] ProtectedAssetBytes = TextAsset.bytes;
 
-                if (__ProtectedAssetBytes.Length > CRsaByteEncryptedLength)
+                if (ProtectedAssetBytes.Length > CRsaByteEncryptedLength)
                 {
                     byte[] RsaBytes = new byte[CRsaByteEncryptedLength];
-                    Array.Copy(__ProtectedAssetBytes, __ProtectedAssetBytes.Length - CRsaByteEncryptedLength, RsaBytes, 0, CRsaByteEncryptedLength);
+                    Array.Copy(ProtectedAssetBytes, ProtectedAssetBytes.Length - CRsaByteEncryptedLength, RsaBytes, 0, CRsaByteEncryptedLength);
                     byte[] DecryptedRsaBytes = Rsa.RsaHelper.Decrypt(RsaBytes);
-                    for (int __Index = 0; __Index < DecryptedRsaBytes.Length; __Index++)
+                    for (int Index = 0; Index < DecryptedRsaBytes.Length; Index++)
                     {
-                        __ProtectedAssetBytes[__Index] = DecryptedRsaBytes[__Index];
+                        ProtectedAssetBytes[Index] = DecryptedRsaBytes[Index];
                     }
-                    Array.Resize(ref __ProtectedAssetBytes, __ProtectedAssetBytes.Length - CRsaByteEncryptedLength);
+                    Array.Resize(ref ProtectedAssetBytes, ProtectedAssetBytes.Length - CRsaByteEncryptedLength);
                 }
 
-                int SampleRate = (int)Math.Log10(__ProtectedAssetBytes.Length);
+                int SampleRate = (int)Math.Log10(ProtectedAssetBytes.Length);
                 SampleRate = Math.Max(0, SampleRate - 3);
                 SampleRate = (int)Math.Pow(10, SampleRate);
 
-                byte[] IdEncrypted = new byte[4]
+                byte[] IdBytes = new byte[4]
                 {
-                (byte) (_ProtectedAssetMeta.Id ),
-                (byte) (_ProtectedAssetMeta.Id >> 8 ),
-                (byte) (_ProtectedAssetMeta.Id >> 16 ),
-                (byte) (_ProtectedAssetMeta.Id >> 24 ),
+                (byte) (ProtectedAssetMeta.Id ),
+                (byte) (ProtectedAssetMeta.Id >> 8 ),
+                (byte) (ProtectedAssetMeta.Id >> 16 ),
+                (byte) (ProtectedAssetMeta.Id >> 24 ),
                 };
 
-                int IxB = 0;
-                for (int i = 0; i < __ProtectedAssetBytes.Length; i += SampleRate)
+                int IdByteIndex = 0;
+                for (int i = 0; i < ProtectedAssetBytes.Length; i += SampleRate)
                 {
-                    if (IxB == 4)
+                    if (IdByteIndex == IdBytes.Length)
                     {
-                        IxB = 0;
+                        IdByteIndex = 0;
                     }
-                    __ProtectedAssetBytes[i] = (byte)(__ProtectedAssetBytes[i] ^ IdEncrypted[IxB]);
-                    IxB++;
+                    ProtectedAssetBytes[i] = (byte)(ProtectedAssetBytes[i] ^ IdBytes[IdByteIndex]);
+                    IdByteIndex++;
                 }
 
-                return __ProtectedAssetBytes;
+                return ProtectedAssetBytes;
             }
             catch (Exception Exception)
             {
