@@ -15,7 +15,7 @@ namespace ZALNENOR.AssetProtection.Protected
         [SerializeField]
         string assetPath;
         UnityEngine.Object asset = null;
-        bool meIsLoadingAsync;
+        bool isLoadingAsync;
 
         internal Action<UnityEngine.Object> action;
 
@@ -63,7 +63,7 @@ namespace ZALNENOR.AssetProtection.Protected
         {
             get
             {
-                return meIsLoadingAsync;
+                return isLoadingAsync;
             }
         }
 
@@ -73,7 +73,7 @@ namespace ZALNENOR.AssetProtection.Protected
         /// </summary>
         public void LoadAsync(Action<UnityEngine.Object> _OnLoaded)
         {
-            if (meIsLoadingAsync)
+            if (isLoadingAsync)
             {
                 return;
             }
@@ -85,7 +85,7 @@ namespace ZALNENOR.AssetProtection.Protected
             }
 
             action = _OnLoaded;
-            meIsLoadingAsync = true;
+            isLoadingAsync = true;
             ProtectedResources.LoadAssetFromGuidAsync(assetGuid, OnLoadedAsync);
         }
 
@@ -95,7 +95,7 @@ namespace ZALNENOR.AssetProtection.Protected
         /// </summary>
         public bool LoadAsync()
         {
-            if (meIsLoadingAsync)
+            if (isLoadingAsync)
             {
                 return false;
             }
@@ -107,7 +107,7 @@ namespace ZALNENOR.AssetProtection.Protected
 
             // Clears any earlier callback so a poll-style load notifies nobody.
             action = null;
-            meIsLoadingAsync = true;
+            isLoadingAsync = true;
             ProtectedResources.LoadAssetFromGuidAsync(assetGuid, OnLoadedAsync);
             return false;
         }
@@ -115,7 +115,7 @@ namespace ZALNENOR.AssetProtection.Protected
         private void OnLoadedAsync(UnityEngine.Object _Object)
         {
             // Flag is cleared before the callback so the callback may start another load.
-            meIsLoadingAsync = false;
+            isLoadingAsync = false;
             asset = _Object;
             if (action != null)
             {
