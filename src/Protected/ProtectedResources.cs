@@ -43,10 +43,10 @@ namespace ZALNENOR.AssetProtection.Protected
             string resourcePath = "ZALNENOR/AssetProtection/ResourcesMapping";
 
             // First try to load it from project
-            TextAsset _mappingTextAsset = Resources.Load(resourcePath) as TextAsset;
+            TextAsset mappingTextAsset = Resources.Load(resourcePath) as TextAsset;
 
             // If not available
-            if (_mappingTextAsset == null)
+            if (mappingTextAsset == null)
             {
                 // Throw error if not thrown before
                 if (thrownMappingError)
@@ -64,7 +64,7 @@ namespace ZALNENOR.AssetProtection.Protected
                 // Load mapping
                 Logger.Log("LoadMapping", "Loading resource file " + resourcePath);
 
-                MemoryStream serializeStream = new MemoryStream(_mappingTextAsset.bytes);
+                MemoryStream serializeStream = new MemoryStream(mappingTextAsset.bytes);
                 StreamReader sr = new StreamReader(serializeStream);
 
                 // Format: the first line holds the entry count, followed by that many pairs of
@@ -143,10 +143,10 @@ namespace ZALNENOR.AssetProtection.Protected
             string resourcePath = "ZALNENOR/AssetProtection/" + PlatformHelper.RuntimePlatformToString(Application.platform) + "/" + PlatformHelper.RuntimePlatformToString(Application.platform);
 
             // First try to load it from project
-            TextAsset _manifestTextAsset = Resources.Load(resourcePath) as TextAsset;
+            TextAsset manifestTextAsset = Resources.Load(resourcePath) as TextAsset;
 
             // If not available
-            if (_manifestTextAsset == null)
+            if (manifestTextAsset == null)
             {
                 // Throw error if not thrown before
                 if (thrownManifestError)
@@ -166,7 +166,7 @@ namespace ZALNENOR.AssetProtection.Protected
 
                 // The manifest is itself stored as an asset bundle in the text asset's bytes, and
                 // the manifest object is read from it by its fixed name.
-                assetBundleManifest = AssetBundle.LoadFromMemory(_manifestTextAsset.bytes).LoadAsset<AssetBundleManifest>("AssetBundleManifest");
+                assetBundleManifest = AssetBundle.LoadFromMemory(manifestTextAsset.bytes).LoadAsset<AssetBundleManifest>("AssetBundleManifest");
             }
             catch (Exception ex)
             {
@@ -188,9 +188,7 @@ namespace ZALNENOR.AssetProtection.Protected
 
             // Only direct dependencies are returned. Deeper levels are reached because each
             // dependency is loaded through the same recursive path.
-            string[] dependencyGuids = assetBundleManifest.GetDirectDependencies(_Guid);
-
-            return dependencyGuids;
+            return assetBundleManifest.GetDirectDependencies(_Guid);
         }
 
         // Cache the loaded Protected Asset Bundles
@@ -230,10 +228,10 @@ namespace ZALNENOR.AssetProtection.Protected
             string resourcePath = "ZALNENOR/AssetProtection/" + _Guid;
 
             // First try to load it from project
-            TextAsset _mappingTextAsset = Resources.Load(resourcePath) as TextAsset;
+            TextAsset assetInfoTextAsset = Resources.Load(resourcePath) as TextAsset;
 
             // If not available
-            if (_mappingTextAsset == null)
+            if (assetInfoTextAsset == null)
             {
                 Logger.LogError("GetAssetType", "No resource file at " + resourcePath);
                 return null;
@@ -242,15 +240,15 @@ namespace ZALNENOR.AssetProtection.Protected
             try
             {
                 // Load asset info file
-                ProtectedAssetInfo prevInfo = FileHelper.Load<ProtectedAssetInfo>(_mappingTextAsset.bytes);
+                ProtectedAssetInfo assetInfo = FileHelper.Load<ProtectedAssetInfo>(assetInfoTextAsset.bytes);
 
-                Logger.Log("GetAssetType", prevInfo.AssetType.ToString());
+                Logger.Log("GetAssetType", assetInfo.AssetType.ToString());
 
                 // Cache the information
                 if (!guidToAssetTypeDictionary.ContainsKey(_Guid))
-                    guidToAssetTypeDictionary.Add(_Guid, prevInfo.AssetType);
+                    guidToAssetTypeDictionary.Add(_Guid, assetInfo.AssetType);
 
-                return prevInfo.AssetType;
+                return assetInfo.AssetType;
             }
             catch (Exception ex)
             {
@@ -824,9 +822,7 @@ namespace ZALNENOR.AssetProtection.Protected
                 return;
             }
 
-            EAssetBundleType assetType = protectedAssetBundle.AssetBundleType;
-
-            switch (assetType)
+            switch (protectedAssetBundle.AssetBundleType)
             {
                 // Only Single and Scene have queued callbacks. For any other bundle type this
                 // method does nothing, and any waiting lists stay in place.
