@@ -438,14 +438,6 @@ namespace ZALNENOR.AssetProtection.Protected
             return LoadAssetFromGuid<UnityEngine.Object>(_Guid);
         }
 
-
-
-
-
-
-
-
-
         // Try to load from Unity Resources
         private static T[] LoadAssetsFromUnityResources<T>(string _Guid) where T : UnityEngine.Object
         {
@@ -571,13 +563,6 @@ namespace ZALNENOR.AssetProtection.Protected
             return LoadAssetsFromGuid<UnityEngine.Object>(_Guid);
         }
 
-
-
-
-
-
-
-
         /// <summary>
         /// Scenes have no plain Resources fallback, so a missing decrypted bundle throws.
         /// </summary>
@@ -653,14 +638,6 @@ namespace ZALNENOR.AssetProtection.Protected
 
             return scenePath;
         }
-
-
-
-
-
-
-
-
 
         /// <summary>
         /// Loads a Protected Asset. It only works for Protected Assets!
@@ -749,14 +726,6 @@ namespace ZALNENOR.AssetProtection.Protected
             return null;
         }
 
-
-
-
-
-
-
-
-
         /// <summary>
         /// Loads a scene path from a Protected Scene.
         /// <para> <see cref="LoadScenePath(string)"/> can only load scene paths from protected scene paths! To load unprotected scene paths use <see cref="ProtectedResources.Load(string)"/> </para>
@@ -785,9 +754,6 @@ namespace ZALNENOR.AssetProtection.Protected
             Logger.LogError("Load", "Cannot load Scene Path at Path: " + _Path + ". It got not protected!");
             return null;
         }
-
-
-
 
         // Callbacks waiting for async loaded assets
         private static Dictionary<string, List<Action<UnityEngine.Object>>> asyncActionAssetDictionary = new Dictionary<string, List<Action<UnityEngine.Object>>>();
