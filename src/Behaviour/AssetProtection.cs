@@ -138,8 +138,7 @@ namespace ZALNENOR.AssetProtection.Behaviour {
             break;
           case EAssetBundleType.Scene:
 
-            var var_ScenePathName = var_AssetBundleCreateRequest.assetBundle?.GetAllScenePaths().FirstOrDefault();
-            _ProtectedAssetBundle.ScenePath = var_ScenePathName;
+            _ProtectedAssetBundle.ScenePath = var_AssetBundleCreateRequest.assetBundle?.GetAllScenePaths().FirstOrDefault();
 
             break;
         }

@@ -64,9 +64,7 @@ namespace ZALNENOR.AssetProtection.Behaviour {
             
                 for( var var_J = 0; var_J < var_GuidArray.Length; var_J++ ) {
               
-                  var var_Asset = ProtectedResources.LoadAssetFromGuid( var_GuidArray[var_J] );
-              
-                  var_AssetArray[var_J] = var_Asset;
+                  var_AssetArray[var_J] = ProtectedResources.LoadAssetFromGuid( var_GuidArray[var_J] );
               
                 }
 
